@@ -14,12 +14,11 @@ public class GetController : MonoBehaviour
     /// </summary>
     public void Check()
     {
-        // Up is read from negative Vertical, down from positive.
-        if (!up && Input.GetAxisRaw("Vertical") < -0.5f)
+        if (!up && Input.GetAxisRaw("Vertical") > 0.5f)
             up = true;
         else
             up = false;
-        if (!down && Input.GetAxisRaw("Vertical") > 0.5f)
+        if (!down && Input.GetAxisRaw("Vertical") < -0.5f)
             down = true;
         else
             down = false;
