@@ -629,6 +629,7 @@ public class CatLady : MonoBehaviour {
 				Invoke ("GameOver", 0.5f);
 			} else if(currentDetectedCat == tempNum) {
 				distanceScan = Vector3.Distance(cats[score].transform.position, transform.position);
+				tempNum = score;
 				// Idle cats sit at score and above, so only those are searched for the nearest
 				// one.
 				for (int searchDetect = score+1; searchDetect < totalCats; searchDetect++) {
@@ -747,7 +748,7 @@ public class CatLady : MonoBehaviour {
 		} else if (other.gameObject.tag == "catdetectorvan") {
 			other.gameObject.SetActive(false);
 			myGUI.SetCatDetector(cats[totalCats-1].gameObject);
-			tempNum = totalCats - 1;
+			tempNum = score;
 			voice.FoundSpecial ();
 			distanceScan = Vector3.Distance(cats[score].transform.position, transform.position);
 			for (int searchDetect = score+1; searchDetect < totalCats; searchDetect++) {

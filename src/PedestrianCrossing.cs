@@ -1,11 +1,7 @@
 using UnityEngine;
 
 public class PedestrianCrossing : MonoBehaviour {
-	/// <summary>
-	/// Static, so once one crossing sees zombie or spin mode it stays set for the rest of the
-	/// session.
-	/// </summary>
-	static bool zombies = false;
+	bool zombies = false;
 	// Use this for initialization
 	void Start () {
 		// The inner collider is enabled only while the player is within the crossing trigger.
