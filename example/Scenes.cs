@@ -111,7 +111,7 @@ public static class Scenes {
 		GameObject gui = Make ("GUI", "guimanager");
 		gui.AddComponent<AudioSource> ();
 		GUIManager manager = gui.AddComponent<GUIManager> ();
-		manager.myGUIs = new[] { "Message", "Notice", "Cats", "Cat Arrow", "Food", "Catnip", "Collar", "Bowl", "Screen", "Selfie", "Selfie Frame" }.Select (n => Make (n, "Untagged", gui.transform)).ToArray ();
+		manager.myGUIs = new[] { "Message", "Notice", "Cats", "Cat Arrow", "Food", "Catnip", "Catnip Collar", "Bowl", "Screen", "Selfie", "Selfie Frame" }.Select (n => Make (n, "Untagged", gui.transform)).ToArray ();
 		foreach (int i in new[] { 0, 1, 2, 4, 8 }) {
 			manager.myGUIs [i].AddComponent<Text> ();
 		}

@@ -23,6 +23,9 @@ public abstract class Play : IDisposable {
 		}
 	}
 
+	protected static void Near (Vector3 expected, Vector3 actual, float tolerance = 0.05f) =>
+		Assert.True (Vector3.Distance (expected, actual) < tolerance, actual + " is not near " + expected);
+
 	protected static GameObject Find (string name) => GameObject.Find (name);
 	protected static string Shown (string name) => Find (name).GetComponent<Text> ().text;
 	protected static void Touch (string a, string b) => Host.Contact (Find (a), Find (b));
@@ -44,4 +47,17 @@ public abstract class Play : IDisposable {
 
 	protected static T Add<T> (string name, string tag = "Untagged", float x = 0f, float y = 0f, float z = 0f) where T : Component, new() =>
 		Make (name, tag, x, y, z).AddComponent<T> ();
+
+	protected static CatLady her => Find ("Spinster").GetComponent<CatLady> ();
+
+	protected static CatLady Town (int speed = 1, int controls = 0, int strays = 0) {
+		PlayerPrefs.SetInt ("speed", speed);
+		PlayerPrefs.SetInt ("controls", controls);
+		Scenes.Town ();
+		for (int i = 0; i < strays; i++) {
+			Scenes.MakeCat ("Stray " + i, false, -1f);
+		}
+		Host.Step (0.02f);
+		return her;
+	}
 }
