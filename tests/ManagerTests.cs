@@ -14,19 +14,20 @@ public class ManagerTests : Play {
 	public void Cats_and_food_take_one_beacon_each_and_gold_cats_stay () {
 		PlayerPrefs.SetInt ("speed", 1);
 		Scenes.Town ();
-		for (int i = 6; i < 10; i++) {
-			Find ("Beacon " + i).SetActive (false);
+		string[] cats = { "Ginger", "Mittens", "Whiskers", "Stray 1", "Stray 2", "Stray 3", "Stray 4" };
+		for (int i = 1; i <= 4; i++) {
+			Scenes.MakeCat ("Stray " + i, false);
 		}
 		Find ("Tom").transform.position = new Vector3 (50f, 0f, 50f);
 		Find ("Tom").GetComponent<Cat> ().isGold = true;
 		Host.Step (0.02f);
 		GameObject[] beacons = GameObject.FindGameObjectsWithTag ("catbeacon");
 		Assert.All (beacons, b => Assert.False (b.GetComponent<Renderer> ().enabled));
-		Vector3[] placed = new[] { "Ginger", "Mittens", "Whiskers" }.Select (n => Find (n).transform.position)
+		Vector3[] placed = cats.Select (n => Find (n).transform.position)
 			.Concat (new[] { "Sourpuss Scraps", "Sourpuss Scraps Deluxe" }.Select (n => Find (n).transform.position - Vector3.up * 0.15f)).ToArray ();
 		List<int> used = placed.Select (p => System.Array.FindIndex (beacons, b => b.transform.position == p)).ToList ();
 		Assert.DoesNotContain (-1, used);
-		Assert.Equal (5, used.Distinct ().Count ());
+		Assert.Equal (9, used.Distinct ().Count ());
 		Assert.Equal (new Vector3 (50f, 0f, 50f), Find ("Tom").transform.position);
 		Assert.Equal (new Vector3 (0f, -1f, 0f), Find ("Casper").transform.position);
 	}
@@ -188,7 +189,7 @@ public class ManagerTests : Play {
 		Assert.Contains ("pussible", Board (101, 6, 10, 6, true, false, true));
 		Assert.Contains ("That wasn't easy...\nYou found all the cats for a grand score of 555 out of 666!", Board (101, 6, 10, 5, true, false, true));
 		Assert.Contains ("So Close!\nYou found all the cats for a grand score of 606 out of 666!", Board (101, 6, 0, 6, true, false, true));
-		Assert.Equal ("Cats: 34\nUnique Cats: 6\nSourpuss Scraps: 5\nScore Multiplier: 3\nTotal Score: 135 (20%)\nNew High Score!!!\nRank: " + new Rank ().GetRank (135) + "\n\nSpace/Start to retry, Escape/Back for Main Menu", Board (40, 6, 5, 3, true, false, false));
+		Assert.Equal ("Cats: 34\nUnique Cats: 6\nSourpuss Scraps: 5\nScore Multiplier: 3\nTotal Score: 135 (20%)\nNew High Score!!!\nRank: Cat Sitter\n\nSpace/Start to retry, Escape/Back for Main Menu", Board (40, 6, 5, 3, true, false, false));
 		Assert.DoesNotContain ("New High Score", Board (40, 6, 5, 3, false, false, false));
 		Assert.Contains ("You've completed the Demo!", Board (9, 0, 2, 9, true, true, true));
 		Assert.Contains ("That wasn't easy...\nYou found all the cats in this demo for a score of 66 out of 99!", Board (9, 0, 2, 6, true, true, true));

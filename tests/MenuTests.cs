@@ -119,7 +119,7 @@ public class MenuTests : Play {
 		PlayerPrefs.SetInt ("highscore", 333);
 		MainMenu menu = Menu ();
 		Assert.Equal ("333", menu.highScoreText.text);
-		Assert.Equal (new Rank ().GetRank (333), menu.highScoreRank.text);
+		Assert.Equal ("Crazy Cat Lady", menu.highScoreRank.text);
 		Near (new Vector3 (0f, 0.3225f, 0f), menu.scoreMeter.transform.position, 0.001f);
 		Assert.Equal (9.5f, menu.speedSelect.transform.localPosition.y, 3);
 		Assert.Equal ("Loud", menu.volumeText.text);
@@ -213,7 +213,7 @@ public class MenuTests : Play {
 		Host.Step (0.02f);
 		Assert.Equal (0.2f, RenderSettings.ambientIntensity, 3);
 		Assert.False (vision.theSun.activeSelf);
-		for (int i = 0; i < 7; i++) {
+		for (int i = 0; i < 8; i++) {
 			vision.Brighter ();
 		}
 		Assert.Equal (0.45f, RenderSettings.ambientIntensity, 3);
