@@ -25,9 +25,4 @@ public class Zombie : MonoBehaviour {
 		agent = null;
 		player = null;
 	}
-
-	void OnDestroy () {
-		agent = null;
-		player = null;
-	}
 }
