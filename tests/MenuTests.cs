@@ -48,6 +48,7 @@ public class MenuTests : Play {
 		Key (KeyCode.Space);
 		Near (new Vector3 (-7f, 1.15f, 4.17f), Camera.position);
 		menu.OptionsButton ();
+		Assert.Same (menu.optionsButtons [0], UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
 		Assert.False (menu.mainMenuButtons [0].activeSelf);
 		Assert.True (menu.optionsButtons [6].activeSelf);
 		Run (1.1f);

@@ -95,6 +95,17 @@ public class TownTests : Play {
 		Run (2.1f);
 		Assert.Equal ("Untagged", Find ("Catrick Swayze").tag);
 		Assert.Equal ("tripover", Find ("King Mewdas").tag);
+		Host.Reset ();
+		PlayerPrefs.SetInt ("speed", 1);
+		Scenes.Town ();
+		GameObject pig = Find ("Tom");
+		pig.name = "Scarlett Johamsson";
+		Animation walk = pig.AddComponent<Animation> ();
+		Renderer hide = pig.transform.GetChild (1).gameObject.AddComponent<Renderer> ();
+		Host.Step (0.02f);
+		Touch ("Spinster", "Scarlett Johamsson");
+		Assert.Equal ("walk", walk.playing);
+		Assert.Same (hide.material, Find ("Catnip").GetComponent<Renderer> ().material);
 	}
 
 	[Fact]

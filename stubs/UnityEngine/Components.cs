@@ -134,13 +134,9 @@ namespace UnityEngine {
 	}
 
 	public class Animation : Component {
-		string playing;
+		public string playing;
 
-		public bool Play(string animation) {
-			playing = animation;
-			return true;
-		}
-		public bool IsPlaying(string name) => playing == name;
+		public void Play(string animation) => playing = animation;
 	}
 
 	public class Camera : Behaviour {
