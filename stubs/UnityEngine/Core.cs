@@ -43,7 +43,6 @@ namespace UnityEngine {
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
 		bool active = true;
-		string tagName = "Untagged";
 
 		public GameObject(string name) {
 			this.name = name;
@@ -53,7 +52,7 @@ namespace UnityEngine {
 
 		public Transform transform => (Transform)components[0];
 		public GameObject gameObject => this;
-		public string tag { get => tagName; set => tagName = value; }
+		public string tag { get; set; } = "Untagged";
 		public bool activeSelf => active;
 		internal bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 		internal override bool Going => base.Going || (!(transform.parent is null) && transform.parent.gameObject.Going);
@@ -102,9 +101,7 @@ namespace UnityEngine {
 	}
 
 	public class Component : Object {
-		internal GameObject gameObjectRef;
-
-		public GameObject gameObject { get => gameObjectRef; internal set => gameObjectRef = value; }
+		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
