@@ -226,4 +226,37 @@ public class TownTests : Play {
 		Near (new Vector3 (66f, 0f, 53f), her.transform.position, 1f);
 		Assert.True (Find ("Taxi").transform.position.y < -1f);
 	}
+
+	[Fact]
+	public void Speed_and_unlocked_active_modes_add_to_the_score_multiplier () {
+		PlayerPrefs.SetInt ("nightUnlock", 1);
+		PlayerPrefs.SetInt ("nightActive", 1);
+		PlayerPrefs.SetInt ("spinUnlock", 1);
+		PlayerPrefs.SetInt ("spinActive", 1);
+		PlayerPrefs.SetInt ("zombieActive", 1);
+		Town (3);
+		foreach (string cat in new[] { "Ginger", "Mittens", "Tom", "Whiskers", "Casper" }) {
+			Host.Contact (her.gameObject, GameObject.FindGameObjectsWithTag ("idlecat").First (c => c.name == cat));
+		}
+		Run (0.6f);
+		Assert.Contains ("for a score of 25 out of 99!", Shown ("Screen"));
+	}
+
+	[Fact]
+	public void Walls_and_lasers_knock_her_down_and_a_starred_name_gives_the_message () {
+		Town ();
+		Run (0.1f);
+		Make ("*Mind the wall!", "solidwall").AddComponent<BoxCollider> ();
+		Touch ("Spinster", "*Mind the wall!");
+		Assert.Equal ("Mind the wall!", Shown ("Notice"));
+		Near (new Vector3 (-200f, 100f, 0f), GameObject.FindGameObjectWithTag ("ragdolljoint").GetComponent<Rigidbody> ().velocity);
+		Run (3.1f);
+		GameObject laser = Make ("Laser", "alienbullet");
+		laser.AddComponent<BoxCollider> ();
+		laser.AddComponent<Rigidbody> ().velocity = new Vector3 (0f, 0f, -12f);
+		Touch ("Spinster", "Laser");
+		Near (new Vector3 (0f, 200f, -400f), GameObject.FindGameObjectWithTag ("ragdolljoint").GetComponent<Rigidbody> ().velocity);
+		Assert.Equal (Color.black.r, Find ("Ragdoll Body").GetComponent<Renderer> ().material.color.r);
+		Assert.True (Find ("Camera Focus").GetComponents<AudioSource> () [9].isPlaying || Find ("Camera Focus").GetComponents<AudioSource> () [10].isPlaying);
+	}
 }

@@ -209,4 +209,24 @@ public class TrafficTests : Play {
 		Assert.Equal (12f, jogger.transform.position.z, 2);
 		Assert.True (jogger.transform.position.x < -2.5f);
 	}
+
+	[Fact]
+	public void A_fast_car_throws_her_and_a_stopped_one_only_knocks_her_over () {
+		Town ();
+		Traffic ();
+		NewCarScript car = Car ("Car", 1, 30f, 30f);
+		GameObject walker = Make ("Walker", "pedestriancollider", 30f, 0f, 33f);
+		walker.AddComponent<BoxCollider> ();
+		Host.Step (0.02f);
+		Run (0.5f);
+		Touch ("Spinster", "Car");
+		Assert.True (her.HasFallen ());
+		Near (new Vector3 (200f, 200f, 0f), GameObject.FindGameObjectWithTag ("ragdolljoint").GetComponent<Rigidbody> ().velocity);
+		Run (3.1f);
+		walker.SetActive (false);
+		Run (0.5f);
+		Touch ("Spinster", "Car");
+		Near (new Vector3 (0f, 200f, 400f), GameObject.FindGameObjectWithTag ("ragdolljoint").GetComponent<Rigidbody> ().velocity);
+		Assert.False (car.HasCrashed ());
+	}
 }
