@@ -91,14 +91,15 @@ namespace UnityEngine {
 
 		static bool Touching(GameObject g, Collider c) => c != null && c.enabled && g.activeInHierarchy && !g.Going;
 
-		static IEnumerable<MonoBehaviour> Behaviours(bool enabledOnly) =>
-			objects.ToList().Where(g => g.activeInHierarchy && !g.Going)
-				.SelectMany(g => g.components.OfType<MonoBehaviour>().ToList())
-				.Where(b => !b.Going && (b.enabled || !enabledOnly) && b.gameObject.activeInHierarchy);
+		// The enabled behaviours of active objects, a snapshot in creation order.
+		static List<MonoBehaviour> Behaviours() =>
+			objects.Where(g => g.activeInHierarchy && !g.Going)
+				.SelectMany(g => g.components.OfType<MonoBehaviour>())
+				.Where(b => !b.Going && b.enabled).ToList();
 
 		static void StartNew() {
 			List<MonoBehaviour> fresh;
-			while ((fresh = Behaviours(true).Where(b => !b.started).ToList()).Count > 0) {
+			while ((fresh = Behaviours().Where(b => !b.started).ToList()).Count > 0) {
 				foreach (MonoBehaviour b in fresh) {
 					if (b.started || b.Going) continue;
 					b.started = true;
@@ -108,7 +109,7 @@ namespace UnityEngine {
 		}
 
 		static void Each(string message) {
-			foreach (MonoBehaviour b in Behaviours(true).ToList()) {
+			foreach (MonoBehaviour b in Behaviours()) {
 				if (b.started && b.enabled && !b.Going && b.gameObject.activeInHierarchy) Call(b, message);
 			}
 		}
