@@ -340,14 +340,9 @@ public class CatLady : MonoBehaviour {
 					} else {
 
 						// Two opposite unit vectors are a distance of 2 apart, so anything over
-						// 1.95 is a U-turn. It is dropped while cats are following.
-						while (moveBuffer.Count > 0 && (Vector3.Distance (moveBuffer[0], direction) > 1.95f) && (score > 0) && (catsToFollow || questCatFollowing)) {
-							moveBuffer.RemoveAt(0);
-						}
-
-						// Inputs equal to the current heading are discarded so they do not use up
-						// a step.
-						while(moveBuffer.Count > 0 && Vector3.Distance(moveBuffer[0], direction) < 0.05f) {
+						// 1.95 is a U-turn. It is dropped while cats are following. Inputs equal
+						// to the current heading are discarded so they do not use up a step.
+						while (moveBuffer.Count > 0 && ((Vector3.Distance (moveBuffer[0], direction) > 1.95f) && (score > 0) && (catsToFollow || questCatFollowing) || Vector3.Distance(moveBuffer[0], direction) < 0.05f)) {
 							moveBuffer.RemoveAt(0);
 						}
 

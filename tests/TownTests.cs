@@ -41,6 +41,10 @@ public class TownTests : Play {
 		Stick ("Horizontal", -1f);
 		Run (0.3f);
 		Assert.Equal (Vector3.right, her.GetDirection ());
+		Stick ("Horizontal", 1f);
+		Stick ("Horizontal", -1f);
+		Run (0.3f);
+		Assert.Equal (Vector3.right, her.GetDirection ());
 		Host.Reset ();
 		Town (1, 1);
 		Touch ("Spinster", "Ginger");
