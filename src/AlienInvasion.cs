@@ -104,7 +104,7 @@ public class AlienInvasion: MonoBehaviour {
 
 	void Aim() {
 		if (!spinsterDown) {
-  		aimPos = spinster.position;
+  		aimPos = target.position;
   		for (int i=0; i < aliens.Length; i++) {
   			// Hysteresis: an alien starts firing within 10 units and stops only beyond 15, so it
   			// doesn't flicker at one edge.

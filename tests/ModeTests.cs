@@ -200,7 +200,9 @@ public class ModeTests : Play {
 		Host.Step (0.02f);
 		Transform near = Find ("Near Alien").transform;
 		Assert.True (Vector3.Angle (new Vector3 (-6f, 0f, -3f), near.forward) < 1f);
-		Run (5.1f);
+		Run (2.3f);
+		Assert.True (Vector3.Angle (new Vector3 (-6f, 0f, -3f), Find ("Bullet 1").GetComponent<Rigidbody> ().velocity) < 1f);
+		Run (2.8f);
 		Near (Vector3.left, near.forward);
 	}
 
