@@ -635,6 +635,9 @@ public class CatLady : MonoBehaviour {
 				}
 				myGUI.SetCatDetector(cats[tempNum].gameObject);
 				currentDetectedCat = tempNum;
+			} else if(currentDetectedCat == score - 1) {
+				// The swap moved the detected cat from the caught cat's new slot into its old one.
+				currentDetectedCat = tempNum;
 			}
 		} else if (other.gameObject.tag == "catfood") {
 			myFood.AddFood ();

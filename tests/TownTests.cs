@@ -124,16 +124,35 @@ public class TownTests : Play {
 		Find ("Whiskers").GetComponent<Cat> ().MoveCat (her.transform.position + Vector3.back * 9f, true);
 		Touch ("Spinster", "Cat Detector Van");
 		Assert.Null (Find ("Cat Detector Van"));
-		Host.Step (0.02f);
-		Transform arrow = Find ("Cat Arrow").transform;
-		Vector3 toTom = Find ("Tom").transform.position - Find ("Camera Focus").transform.position;
-		toTom.y = 0f;
-		Assert.True (Vector3.Angle (toTom, arrow.forward) < 5f);
+		ArrowPointsAt (Find ("Tom"));
 		Touch ("Spinster", "Tom");
+		ArrowPointsAt (Find ("Whiskers"));
+	}
+
+	static void ArrowPointsAt (GameObject cat) {
 		Host.Step (0.02f);
-		Vector3 toNext = Find ("Whiskers").transform.position - Find ("Camera Focus").transform.position;
-		toNext.y = 0f;
-		Assert.True (Vector3.Angle (toNext, arrow.forward) < 5f);
+		Vector3 toCat = cat.transform.position - Find ("Camera Focus").transform.position;
+		toCat.y = 0f;
+		Assert.True (Vector3.Angle (toCat, Find ("Cat Arrow").transform.forward) < 5f);
+	}
+
+	[Fact]
+	public void The_arrow_stays_on_the_detected_cat_until_it_is_caught_wherever_the_catches_move_it () {
+		Town (1, 0, 2);
+		Cat[] cats = GameObject.FindGameObjectsWithTag ("idlecat").Select (c => c.GetComponent<Cat> ()).OrderBy (c => c.ReturnNumber ()).ToArray ();
+		for (int i = 0; i < cats.Length; i++) {
+			cats [i].MoveCat (her.transform.position + new Vector3 (30f, 0f, 10f * i), true);
+		}
+		cats [1].MoveCat (her.transform.position + Vector3.forward * 3f, true);
+		cats [4].MoveCat (her.transform.position + Vector3.back * 9f, true);
+		Touch ("Spinster", "Cat Detector Van");
+		ArrowPointsAt (cats [1].gameObject);
+		Touch ("Spinster", cats [2].name);
+		ArrowPointsAt (cats [1].gameObject);
+		Touch ("Spinster", cats [3].name);
+		ArrowPointsAt (cats [1].gameObject);
+		Touch ("Spinster", cats [1].name);
+		ArrowPointsAt (cats [4].gameObject);
 	}
 
 	[Fact]
