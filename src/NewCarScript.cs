@@ -44,7 +44,7 @@ public class NewCarScript : MonoBehaviour {
 		//The below is also very obnoxious.
 		carManager = GameObject.FindGameObjectWithTag ("carmanager").GetComponent<CarManager> ();
 		transform.GetChild (1).GetComponent<Renderer> ().material = carManager.GetRandomCarColour (gameObject.tag == "movingcar");
-		transform.GetChild (1).name = "This is why we invented pedestrian crossings.";
+		transform.GetChild (1).name = "*This is why we invented pedestrian crossings.";
 		engine = GetComponent<AudioSource> ();
 		timeSinceStationary = Time.time - 5f;
 	}

@@ -217,15 +217,20 @@ public class TrafficTests : Play {
 		NewCarScript car = Car ("Car", 1, 30f, 30f);
 		GameObject walker = Make ("Walker", "pedestriancollider", 30f, 0f, 33f);
 		walker.AddComponent<BoxCollider> ();
+		GameObject body = car.transform.GetChild (1).gameObject;
+		body.AddComponent<BoxCollider> ();
 		Host.Step (0.02f);
 		Run (0.5f);
-		Touch ("Spinster", "Car");
+		Host.Contact (her.gameObject, body);
 		Assert.True (her.HasFallen ());
+		Assert.Equal ("This is why we invented pedestrian crossings.", Shown ("Notice"));
 		Near (new Vector3 (200f, 200f, 0f), GameObject.FindGameObjectWithTag ("ragdolljoint").GetComponent<Rigidbody> ().velocity);
 		Run (3.1f);
 		walker.SetActive (false);
 		Run (0.5f);
-		Touch ("Spinster", "Car");
+		Find ("Notice").GetComponent<UnityEngine.UI.Text> ().text = "";
+		Host.Contact (her.gameObject, body);
+		Assert.Equal ("This is why we invented pedestrian crossings.", Shown ("Notice"));
 		Near (new Vector3 (0f, 200f, 400f), GameObject.FindGameObjectWithTag ("ragdolljoint").GetComponent<Rigidbody> ().velocity);
 		Assert.False (car.HasCrashed ());
 	}

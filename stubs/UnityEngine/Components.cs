@@ -34,13 +34,15 @@ namespace UnityEngine {
 		internal override Vector3 HalfSize => size / 2f;
 	}
 
+	// The touched object's collider; its rigidbody, on it or a parent, owns the collision.
 	public class Collision {
-		public GameObject gameObject { get; }
-		public Collider collider => gameObject.GetComponent<Collider>();
+		readonly GameObject touched;
+		public GameObject gameObject => rigidbody == null ? touched : rigidbody.gameObject;
+		public Collider collider => touched.GetComponent<Collider>();
 		public Transform transform => gameObject.transform;
-		public Rigidbody rigidbody => gameObject.GetComponentInParent<Rigidbody>();
+		public Rigidbody rigidbody => touched.GetComponentInParent<Rigidbody>();
 
-		internal Collision(GameObject other) { gameObject = other; }
+		internal Collision(GameObject other) { touched = other; }
 	}
 
 	public struct RaycastHit {
