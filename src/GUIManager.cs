@@ -273,9 +273,9 @@ public class GUIManager : MonoBehaviour
             else if (myGUIs[9].activeSelf)
                 myGUIs[8].GetComponent<Text>().text = string.Format("\n\n\n\nSo Close!\nYou found all the cats in this demo for a grand score of {0} out of 99!\nFind all the food for a purrfect score!", totalScore);
             else if (high)
-                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\nNew High Score!!!\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, lives, totalScore, (totalScore * 100) / 666, rank.GetRank(totalScore));
+                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\nNew High Score!!!\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, lives, totalScore, (totalScore * 100) / 99, rank.GetRank(totalScore));
             else
-                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\n\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, lives, totalScore, (totalScore * 100) / 666, rank.GetRank(totalScore));
+                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\n\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, lives, totalScore, (totalScore * 100) / 99, rank.GetRank(totalScore));
 
         }
         myGUIs[8].SetActive(true);

@@ -204,7 +204,7 @@ public class TownTests : Play {
 		Assert.Equal ("Game Over", Shown ("Message"));
 		Run (3.1f);
 		Assert.True (her.HasFallen ());
-		Assert.Contains ("Cats: 1\nUnique Cats: 0\nSourpuss Scraps: 0\nScore Multiplier: 1\nTotal Score: 1 (0%)\nNew High Score!!!\nRank: Cat Curious", Shown ("Screen"));
+		Assert.Contains ("Cats: 1\nUnique Cats: 0\nSourpuss Scraps: 0\nScore Multiplier: 1\nTotal Score: 1 (1%)\nNew High Score!!!\nRank: Cat Curious", Shown ("Screen"));
 		Assert.Equal (1, PlayerPrefs.GetInt ("highscore"));
 		Key (KeyCode.Space);
 		Assert.Equal (2, Host.sceneRequested);
