@@ -50,8 +50,11 @@ public class Ghost : MonoBehaviour {
         blink = false;
         scatter = true;
         reverse = false;
-        // Stops any blink loop left from a fright that was still running when the ghost was reset.
+        // Stops any blink loop left from a fright that was still running when the ghost was reset,
+        // and a respawn still pending from a death.
         CancelInvoke("Blink");
+        CancelInvoke("NewLife");
+        bulldogMesh.GetComponent<Renderer>().enabled = false;
 
         transform.position = startPoint;
         sourcePoint = startPoint;

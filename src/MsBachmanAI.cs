@@ -93,6 +93,7 @@ public class MsBachmanAI : MonoBehaviour {
 		CancelInvoke ("SwitchScatter");
 		isScatter = false;
 		for (int i = 0; i < ghosts.Length; i++) {
+			ghosts [i].scatter = isScatter;
 			ghosts [i].SwitchMaterial (frightMaterial);
 		}
 		Invoke ("CancelFrighten", 6f);
@@ -108,9 +109,9 @@ public class MsBachmanAI : MonoBehaviour {
 	}
 
 	public Vector3 NextMove (int whichGhost, Vector3 ghostPos, Vector3 direction) {
-		// A player below -1 in height counts as knocked down; this can schedule ResetGhosts again
-		// on every ghost move while they stay down.
-		if (player.transform.position.y < -1f) {
+		// A player below -1 in height counts as knocked down; one ResetGhosts is scheduled while
+		// they stay down.
+		if (player.transform.position.y < -1f && !IsInvoking ("ResetGhosts")) {
 			Invoke ("ResetGhosts", player.GetDownTime ());
 		}
 		//which couple of spaces are directly in front of the current one (variable direction will let you know where the ghost is looking)

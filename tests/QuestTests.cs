@@ -72,6 +72,26 @@ public class QuestTests : Play {
 	}
 
 	[Fact]
+	public void A_fall_resets_even_a_ghost_waiting_to_respawn_and_a_bone_ends_scatter_for_sleeping_ghosts () {
+		PlayerPrefs.SetInt ("speed", 1);
+		Scenes.Town ();
+		for (int i = 4; i <= 8; i++) {
+			Make ("Ectoplasm " + i, "ectoplasm").AddComponent<BoxCollider> ().isTrigger = true;
+		}
+		Host.Step (0.02f);
+		GameObject ghost = Find ("Bulldog 0");
+		for (int i = 1; i <= 7; i++) {
+			Touch ("Spinster", "Ectoplasm " + i);
+		}
+		Touch ("Spinster", "Ghost Bone");
+		Assert.False (ai.ghosts [2].scatter);
+		Touch ("Spinster", "Bulldog 0");
+		Touch ("Spinster", "Lake Trigger");
+		Run (6.1f);
+		Assert.Equal (new Vector3 (-7f, 0f, 58f), ghost.transform.position);
+	}
+
+	[Fact]
 	public void Ghosts_pick_left_before_straight_before_right_keep_to_the_house_rules_and_reverse () {
 		Town ();
 		Ghost chaser = ai.ghosts [0];
