@@ -187,6 +187,9 @@ public class NewCarScript : MonoBehaviour {
 			transform.LookAt (transform.position - direction);
 			hasCrashed = false;
 			isTurning = false;
+			turnComplete = 0;
+			turnTarget = 90f;
+			lookAhead = 4f;
 			GetComponent<AudioSource> ().volume = 1;
 		} else {
 			Invoke ("CheckRespawn", 1f);

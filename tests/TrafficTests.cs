@@ -131,8 +131,10 @@ public class TrafficTests : Play {
 		Traffic ();
 		NewCarScript car = Car ("Car", 1, 0f, 0f);
 		Make ("Wall", "solidwall", 0f, 0f, 3f).AddComponent<BoxCollider> ();
+		Sensor (0f, 0f, true, false, true);
 		Host.Step (0.02f);
 		Material colour = car.transform.GetChild (1).GetComponent<Renderer> ().material;
+		Touch ("Car", "Sensor");
 		Touch ("Car", "Wall");
 		Assert.True (car.HasCrashed ());
 		Assert.True (car.transform.GetChild (0).GetComponent<AudioSource> ().isPlaying);
@@ -145,6 +147,11 @@ public class TrafficTests : Play {
 		Assert.Equal (Vector3.right, car.GetDirection ());
 		Assert.True (car.transform.position.x > -69.5f && car.transform.position.z == -39f);
 		Assert.NotSame (colour, car.transform.GetChild (1).GetComponent<Renderer> ().material);
+		TrafficSensor corner = Sensor (car.transform.position.x, -39f, true);
+		corner.direction = Vector3.right;
+		Host.Contact (car.gameObject, corner.gameObject);
+		Run (1.2f);
+		Assert.Equal (Vector3.back, car.GetDirection ());
 	}
 
 	[Fact]
