@@ -21,14 +21,14 @@ public class BackYardBall: BouncyBall {
 	}
 
 	void OnTriggerEnter(Collider other) {
-		if (other.gameObject.tag == "ballbackyard") {
+		if (other.gameObject.tag == "ballbackyard" && gameObject.tag == "Untagged") {
 			targetCat.transform.position += Vector3.up;
 			targetCat.GetComponent<Cat>().FixPosition();
 			if (girl.transform.position.y < 1.0f) {
 				girl.transform.position += Vector3.up * 2.0f;
 			}
-			// Changing the tag stops the reset in OnTriggerExit, because that reset only fires
-			// while the tag is "Untagged".
+			// Changing the tag stops the reset in OnTriggerExit and this branch, because both only
+			// run while the tag is "Untagged".
 			gameObject.tag = "ball";
 			for(int i=0; i<questLinks.Length; i++) {
 				if(questLinks[i] != null) {

@@ -176,6 +176,7 @@ public class QuestTests : Play {
 		ball.transform.position = new Vector3 (30f, 0f, 30f);
 		Host.EndContact (ball.gameObject, Find ("Back Yard"));
 		Assert.Equal (new Vector3 (30f, 0f, 30f), ball.transform.position);
+		Touch ("Quest Ball", "Goal");
 	}
 
 	[Fact]
