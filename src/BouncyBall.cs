@@ -11,7 +11,7 @@ public class BouncyBall : MonoBehaviour {
 
 	protected static AlienInvasion mothership;
 	/// <summary>
-	/// The static flag is set only while the mothership is found, so with aliens off NewTarget is
+	/// The static flag is set only while a live mothership is found, so with aliens off NewTarget is
 	/// never called.
 	/// </summary>
 	static bool aliens;
@@ -20,6 +20,8 @@ public class BouncyBall : MonoBehaviour {
 		if ((mothership == null) && (PlayerPrefs.GetInt("spinActive") == 1)) {
 			mothership = GameObject.FindGameObjectWithTag("mothership").GetComponent<AlienInvasion>();
 			aliens = true;
+		} else if (mothership == null) {
+			aliens = false;
 		}
 		ballrigidbody = GetComponent<Rigidbody>();
 		bounce = GetComponent<AudioSource>();

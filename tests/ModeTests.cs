@@ -204,6 +204,16 @@ public class ModeTests : Play {
 		Assert.True (Vector3.Angle (new Vector3 (-6f, 0f, -3f), Find ("Bullet 1").GetComponent<Rigidbody> ().velocity) < 1f);
 		Run (2.8f);
 		Near (Vector3.left, near.forward);
+		Host.Reset ();
+		player = Make ("Spinster", "Player");
+		player.AddComponent<BoxCollider> ();
+		ball = Make ("Ball", "ball", 0f, 0f, -3f);
+		ball.AddComponent<Rigidbody> ();
+		ball.AddComponent<AudioSource> ();
+		ball.AddComponent<BoxCollider> ();
+		ball.AddComponent<BouncyBall> ();
+		Host.Step (0.02f);
+		Host.Contact (ball, player);
 	}
 
 	[Fact]

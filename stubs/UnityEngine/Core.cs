@@ -124,14 +124,27 @@ namespace UnityEngine {
 		public bool enabled { get; set; } = true;
 	}
 
+	public class MissingReferenceException : System.SystemException {
+		public MissingReferenceException(string message) : base(message) { }
+	}
+
 	public class MonoBehaviour : Behaviour {
 		internal bool started;
 
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
+		public void InvokeRepeating(string methodName, float time, float repeatRate) {
+			Alive();
 			Host.invokes.Add(new Host.Invocation { target = this, method = methodName, due = Time.time + time, rate = repeatRate, order = Host.order++ });
+		}
 		public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName);
-		public bool IsInvoking(string methodName) => Host.invokes.Any(i => i.target == (object)this && i.method == methodName);
+		public bool IsInvoking(string methodName) {
+			Alive();
+			return Host.invokes.Any(i => i.target == (object)this && i.method == methodName);
+		}
+		// As in Unity, a destroyed behaviour can't be asked to invoke.
+		void Alive() {
+			if (destroyed) throw new MissingReferenceException(GetType().Name + " has been destroyed");
+		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			Coroutine c = new Coroutine { owner = this, routine = routine };
