@@ -32,6 +32,7 @@ public class AlienInvasion: MonoBehaviour {
 			}
 			beacons = null;
 			Destroy(gameObject);
+			enabled = false;
 		}
 		else {
 			mothership = GetComponent<Transform>();
@@ -157,6 +158,7 @@ public class AlienInvasion: MonoBehaviour {
 	/// </summary>
 	public void NewTarget(GameObject g) {
 		target = g.transform;
+		aimPos = target.position;
 		if (IsInvoking("ResetTarget")) {
 			CancelInvoke("ResetTarget");
 		}
@@ -172,6 +174,7 @@ public class AlienInvasion: MonoBehaviour {
 			spinsterDown = false;
 			target = spinster;
 		}
+		aimPos = target.position;
 	}
 
 	void OnDestroy() {

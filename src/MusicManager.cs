@@ -54,12 +54,12 @@ public class MusicManager : MonoBehaviour {
 	}
 	//Fade out and change the current song
 	public void SwitchSongs (int track) {
+		// Asking for the day theme at night redirects to track 18, so callers do not need to
+		// know the mode.
+		if (track == 0 && night) {
+			track = 18;
+		}
 		if (track != current) {
-			// Asking for the day theme at night redirects to track 18, so callers do not need to
-			// know the mode.
-			if (track == 0 && night) {
-				track = 18;
-			}
 			switching = true;
 			fadeOut = true;
 			nextTrack = track;
