@@ -178,6 +178,17 @@ public class ModeTests : Play {
 		Assert.False (far.GetComponent<AudioSource> ().isPlaying);
 	}
 
+	static GameObject Kick () {
+		GameObject ball = Make ("Ball", "ball", 0f, 0f, -3f);
+		ball.AddComponent<Rigidbody> ();
+		ball.AddComponent<AudioSource> ();
+		ball.AddComponent<BoxCollider> ();
+		ball.AddComponent<BouncyBall> ();
+		Host.Step (0.02f);
+		Host.Contact (ball, player);
+		return ball;
+	}
+
 	[Fact]
 	public void A_hit_bullet_hides_and_returns_and_a_kicked_ball_draws_fire_for_five_seconds () {
 		Invasion ();
@@ -189,13 +200,7 @@ public class ModeTests : Play {
 		Run (2.1f);
 		Assert.True (bullet.GetComponent<Renderer> ().enabled);
 		Assert.Equal (new Vector3 (0f, -5f, 0f), bullet.transform.position);
-		GameObject ball = Make ("Ball", "ball", 0f, 0f, -3f);
-		ball.AddComponent<Rigidbody> ();
-		ball.AddComponent<AudioSource> ();
-		ball.AddComponent<BoxCollider> ();
-		ball.AddComponent<BouncyBall> ();
-		Host.Step (0.02f);
-		Host.Contact (ball, player);
+		GameObject ball = Kick ();
 		Near (new Vector3 (0f, 0.4f, -3f).normalized * 10f, ball.GetComponent<Rigidbody> ().velocity);
 		Host.Step (0.02f);
 		Transform near = Find ("Near Alien").transform;
@@ -207,13 +212,7 @@ public class ModeTests : Play {
 		Host.Reset ();
 		player = Make ("Spinster", "Player");
 		player.AddComponent<BoxCollider> ();
-		ball = Make ("Ball", "ball", 0f, 0f, -3f);
-		ball.AddComponent<Rigidbody> ();
-		ball.AddComponent<AudioSource> ();
-		ball.AddComponent<BoxCollider> ();
-		ball.AddComponent<BouncyBall> ();
-		Host.Step (0.02f);
-		Host.Contact (ball, player);
+		Kick ();
 	}
 
 	[Fact]
