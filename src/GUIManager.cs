@@ -25,7 +25,7 @@ public class GUIManager : MonoBehaviour
     private Quaternion reset = new Quaternion();
     private GameObject detected;
     private float angle;
-    private float x;
+    private float alpha;
     private List<string>[] buffers = new List<string>[2];
     private bool[] activeTexts = new bool[2];
     private Rank rank;
@@ -71,19 +71,19 @@ public class GUIManager : MonoBehaviour
                 {
                     if (fadeDirection[i])
                     {
-                        x = myGUIs[i].GetComponent<Text>().color.a + fadeAmount;
+                        alpha = myGUIs[i].GetComponent<Text>().color.a + fadeAmount;
                         // Once near full alpha the line turns to fade out, without setting the
                         // last step.
-                        if (x > 0.98f)
+                        if (alpha > 0.98f)
                             fadeDirection[i] = false;
                         else
-                            myGUIs[i].GetComponent<Text>().color = new Color(1, 1, 1, x);
+                            myGUIs[i].GetComponent<Text>().color = new Color(1, 1, 1, alpha);
                     }
                     else if (myGUIs[i].GetComponent<Text>().color.a > 0)
                     {
-                        x = myGUIs[i].GetComponent<Text>().color.a - fadeAmount;
-                        myGUIs[i].GetComponent<Text>().color = new Color(1, 1, 1, x);
-                        if (x < 0.001f)
+                        alpha = myGUIs[i].GetComponent<Text>().color.a - fadeAmount;
+                        myGUIs[i].GetComponent<Text>().color = new Color(1, 1, 1, alpha);
+                        if (alpha < 0.001f)
                         {
                             if (buffers[i].Count > 0)
                             {
@@ -237,12 +237,12 @@ public class GUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Score is (cats + food) times lives, e.g. (40 + 10) × 3 = 150, shown as 22% of 666 through
-    /// integer division.
+    /// Score is (cats + food) times the multiplier, e.g. (40 + 10) × 3 = 150, shown as 22% of 666
+    /// through integer division.
     /// </summary>
-    public void ScoreBoard(int allCats, int uniqueCats, int food, int lives, bool high, bool demo)
+    public void ScoreBoard(int allCats, int uniqueCats, int food, int multiplier, bool high, bool demo)
     {
-        int totalScore = (allCats + food) * lives;
+        int totalScore = (allCats + food) * multiplier;
 
         // Hides every slot but the last three (8, 9 and 10, when there are 11), so the score text
         // and selfie stay up.
@@ -260,9 +260,9 @@ public class GUIManager : MonoBehaviour
             else if (myGUIs[9].activeSelf)
                 myGUIs[8].GetComponent<Text>().text = string.Format("\n\n\n\nSo Close!\nYou found all the cats for a grand score of {0} out of 666!\nFind all the food for a purrfect score!", totalScore);
             else if (high)
-                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\nNew High Score!!!\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, lives, totalScore, (totalScore * 100) / 666, rank.GetRank(totalScore));
+                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\nNew High Score!!!\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, multiplier, totalScore, (totalScore * 100) / 666, rank.GetRank(totalScore));
             else
-                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\n\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, lives, totalScore, (totalScore * 100) / 666, rank.GetRank(totalScore));
+                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\n\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, multiplier, totalScore, (totalScore * 100) / 666, rank.GetRank(totalScore));
         }
         else
         {
@@ -273,9 +273,9 @@ public class GUIManager : MonoBehaviour
             else if (myGUIs[9].activeSelf)
                 myGUIs[8].GetComponent<Text>().text = string.Format("\n\n\n\nSo Close!\nYou found all the cats in this demo for a grand score of {0} out of 99!\nFind all the food for a purrfect score!", totalScore);
             else if (high)
-                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\nNew High Score!!!\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, lives, totalScore, (totalScore * 100) / 99, rank.GetRank(totalScore));
+                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\nNew High Score!!!\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, multiplier, totalScore, (totalScore * 100) / 99, rank.GetRank(totalScore));
             else
-                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\n\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, lives, totalScore, (totalScore * 100) / 99, rank.GetRank(totalScore));
+                myGUIs[8].GetComponent<Text>().text = string.Format("Cats: {0}\nUnique Cats: {1}\nSourpuss Scraps: {2}\nScore Multiplier: {3}\nTotal Score: {4} ({5}%)\n\nRank: {6}\n\nSpace/Start to retry, Escape/Back for Main Menu", allCats - uniqueCats, uniqueCats, food, multiplier, totalScore, (totalScore * 100) / 99, rank.GetRank(totalScore));
 
         }
         myGUIs[8].SetActive(true);
