@@ -50,7 +50,7 @@ public class JogScriptTurns : MonoBehaviour {
             // Sweeps at 20 degrees per second per speed unit, at the same rate turnComplete
             // advances.
             transform.RotateAround(turningPoint, Vector3.up, (turningRight ? 20 : -20) * maxSpeed * Time.deltaTime);
-            transform.LookAt(Vector3.Lerp(transform.position + startTurnDirection, transform.position + endTurnDirection, turnComplete / 90));
+            transform.LookAt(Vector3.Lerp(transform.position + startTurnDirection, transform.position + endTurnDirection, turnComplete / turnTarget));
             turnComplete += maxSpeed * Time.deltaTime * 20;
             // Overshoot is removed by snapping to the precomputed end pose.
             if (turnComplete > turnTarget)
