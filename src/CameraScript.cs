@@ -51,13 +51,11 @@ public class CameraScript: MonoBehaviour {
 	}  //for automated resetting
 
 	public void UpdatePosition(float aTime, Vector3 dPoint) {
-		Vector3 fullPoint;
-		fullPoint = dPoint + offSet;
 		// Backdating the start time by the travel time makes the Lerp ratio reach 1 as the new
 		// segment begins.
 		departureTime = aTime - timeToTravel;
 		sourcePoint = destinationPoint;   //if you do this here instead of Lerp, no empty values on disable!!!
-		destinationPoint = fullPoint;
+		destinationPoint = dPoint + offSet;
 	}
 
 	public void SetSpeed(float speed) {

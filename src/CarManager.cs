@@ -38,8 +38,7 @@ public class CarManager: MonoBehaviour {
 	public bool CheckCarRespawn(Vector3 crashSpot) {
 		// A car respawns only when its crash spot is more than 20 units from the camera focus, so
 		// the player doesn't see it.
-		Vector3 gotcha = player.transform.position;
-		if (Vector3.Distance(gotcha, crashSpot) > 20) {
+		if (Vector3.Distance(player.transform.position, crashSpot) > 20) {
 			return true;
 		}
 		return false;

@@ -110,11 +110,9 @@ public class CatLady : MonoBehaviour {
 		}
 		cats = new Cat[totalCats];
 
-		int tempTotal = 0;
 		for (int i = 0; i < tempList.Length; i++) {
-			cats[tempTotal] = tempList[i].GetComponent<Cat>();
-			cats [tempTotal].AssignNumber (tempTotal);
-			tempTotal += 1;
+			cats[i] = tempList[i].GetComponent<Cat>();
+			cats [i].AssignNumber (i);
 		}
 		tempList = null;
 		System.GC.Collect();

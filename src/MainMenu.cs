@@ -92,7 +92,7 @@ public class MainMenu : MonoBehaviour {
 		}
 		volume = PlayerPrefs.GetInt("volume");
 		// Music volume runs from 0 to 0.5: a stored level of 2 gives (2/3)*0.5, about 0.33.
-		mainCamera.GetComponent<AudioSource>().volume = ((float) volume/3f)*.5f;
+		mainCamera.GetComponent<AudioSource>().volume = (volume/3f)*.5f;
 		// A saved speed outside 1 to 3 indexes outside the regular steam group; a speed that was
 		// never saved reads as 0 here and gives index -1.
 		steam[speed-1].SetActive(true);
@@ -522,7 +522,7 @@ public class MainMenu : MonoBehaviour {
 		} else if (volume == 3) {
 			volumeText.text = "Loud";
 		}
-		mainCamera.GetComponent<AudioSource>().volume = ((float) volume/3f)*.5f;
+		mainCamera.GetComponent<AudioSource>().volume = (volume/3f)*.5f;
 		PlayerPrefs.SetInt("volume", volume);
 		description.text = "Volume Adjusted";
 	}

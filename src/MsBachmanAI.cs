@@ -55,7 +55,7 @@ public class MsBachmanAI : MonoBehaviour {
 		// the last pickup.
 		if (collected == ectoplasm) {
 			casper.transform.position += Vector3.up;
-			casper.GetComponent<Cat>().FixPosition();
+			casper.FixPosition();
 			for (int i = 0; i < ghosts.Length; i++) {
 				ghosts [i].gameObject.SetActive (false);
 			}
