@@ -1,10 +1,10 @@
 using UnityEngine;
 
 public class NPCWatchPlayer : MonoBehaviour {
-	static GameObject player;
 	/// <summary>
 	/// Shared across all watchers, so the camera focus is looked up only once for the scene.
 	/// </summary>
+	static GameObject player;
 	static Vector3 forwardV;
 	// Use this for initialization
 	void Start () {
